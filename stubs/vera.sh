@@ -17,12 +17,13 @@ ip -n vera link set vera1 up
 mkdir -p /etc/netns/vera
 echo "127.0.0.1 localhost sta1.mios.com fwd1.mios.com fwd2.mios.com" > /etc/netns/vera/hosts
 
-ip netns exec vera python3 "$here/controller.py" 2>/tmp/vera-controller.log &
+log=$(mktemp)
+ip netns exec vera python3 "$here/controller.py" 2>"$log" &
 controller=$!
-trap 'kill $controller' EXIT
+trap 'kill $controller; rm -f "$log"' EXIT
 for i in $(seq 1 100); do
-    grep -q ready /tmp/vera-controller.log && break
-    kill -0 $controller || { cat /tmp/vera-controller.log; exit 1; }
+    grep -q ready "$log" && break
+    kill -0 $controller || { cat "$log"; exit 1; }
     sleep 0.1
 done
 ip netns exec vera "$@"

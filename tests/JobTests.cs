@@ -196,14 +196,19 @@ namespace zaltania.VeraControllerLib.Tests
         [Fact]
         public void J13_Dispose_StopsTheStatusUpdates()
         {
+            DateTime lastEvent = DateTime.Now;
+            _waiter = e => lastEvent = DateTime.Now;
             HA.Dispose();
-            Thread.Sleep(2500);
 
-            int changes = 0;
-            _waiter = e => Interlocked.Increment(ref changes);
-            Thread.Sleep(3 * HA.StatusUpdateFrequency);
+            // status updates already queued may still come in; then none may follow
+            DateTime end = DateTime.Now + Timeout;
+            while (DateTime.Now - lastEvent < TimeSpan.FromMilliseconds(3 * HA.StatusUpdateFrequency))
+            {
+                Assert.True(DateTime.Now < end, "status updates go on after Dispose");
+                Thread.Sleep(100);
+            }
+
             _waiter = null;
-            Assert.Equal(0, changes);
         }
     }
 }
