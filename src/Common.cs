@@ -98,11 +98,11 @@ namespace zaltania.VeraControllerLib
             {
                 DirectorySecurity ds = new DirectorySecurity();
                 InheritanceFlags inheritFlags = InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit;
-                SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-                // Full control for Everyone on the folder itself.
+                SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.CreatorOwnerSid, null);
+                // Full control for the folder's creator owner, not for every user.
                 ds.AddAccessRule(new FileSystemAccessRule(sid, FileSystemRights.FullControl, InheritanceFlags.None, PropagationFlags.None, AccessControlType.Allow));
-                // Same rule passed only to child folders and files, so anything created later
-                // inside is open too.
+                // Same rule passed only to child folders and files, so the service that creates
+                // one has full control of it.
                 ds.AddAccessRule(new FileSystemAccessRule(sid, FileSystemRights.FullControl, inheritFlags, PropagationFlags.InheritOnly, AccessControlType.Allow));
                 Directory.CreateDirectory(DirectoryPath, ds);
             } 
@@ -146,7 +146,7 @@ namespace zaltania.VeraControllerLib
         protected static bool IncreaseIsolatedStorageSpace(long quotaSizeDemand)
         {
             bool storeIncreased = false;
-            IsolatedStorageFile.GetUserStoreForApplication();
+            IsolatedStorageFile.GetUserStoreForApplication().Dispose();
 
             return storeIncreased;
         }

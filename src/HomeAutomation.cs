@@ -252,7 +252,7 @@ namespace zaltania.VeraControllerLib
             else
             {
                 IPEndPoint ep = e.RemoteDevice as IPEndPoint;
-                if (ep != null && String.Compare(ep.Address.ToString(), CurrrentUnit.ipAddress) == 0)
+                if (IsVeraLocal || (ep != null && String.Compare(ep.Address.ToString(), CurrrentUnit.ipAddress) == 0))
                 {
                     IsVeraLocal = true;
                 }
@@ -316,7 +316,7 @@ namespace zaltania.VeraControllerLib
 
             foreach (VeraUICommandParameter p in parameters)
             {
-                str.AppendFormat(DEVICE_PARAM_URL, p.Name, p.Value);
+                str.AppendFormat(DEVICE_PARAM_URL, p.Name, WebUtility.UrlEncode(p.Value));
             }
 
             return MakeRequest(Action, str.ToString());
@@ -349,7 +349,7 @@ namespace zaltania.VeraControllerLib
 
                 if (String.Compare(requestAction, UserData, StringComparison.Ordinal) == 0)
                 {
-                    sb.AppendFormat(BASE_DATA_ARGS, callUnit.Device.LoadTime, 0);
+                    sb.AppendFormat(BASE_DATA_ARGS, callUnit.Device == null ? 0 : callUnit.Device.LoadTime, 0);
                     requestCommand = HAChangeType.DeviceData;
                 }
                 else if (String.Compare(requestAction, Status, StringComparison.Ordinal) == 0)
@@ -496,9 +496,11 @@ namespace zaltania.VeraControllerLib
                                 _queuedRequests.Add(sender);
                             }
                             sender.DownloadAsync();
+                            return;
                         }
                     }
 
+                    OnError(new HAResponseErrorArgs(new Exception("No reply from the controller")));
                     return;
                 }
 

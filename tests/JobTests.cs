@@ -7,6 +7,7 @@ using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
 using zaltania.VeraControllerLib.JsonObjects;
+using zaltania.VeraControllerLib.UPnP;
 
 namespace zaltania.VeraControllerLib.Tests
 {
@@ -112,6 +113,18 @@ namespace zaltania.VeraControllerLib.Tests
             WaitForNetworkStatus();
 
             Assert.True(HA.IsVeraLocal);
+
+            // A search started inside an open one's window ends it and runs its own window.
+            using (SSDPFinder finder = new SSDPFinder())
+            {
+                int completed = 0;
+                finder.SSDPFindComplete += (sender, e) => Interlocked.Increment(ref completed);
+                finder.FindAsync("urn:schemas-micasaverde-com:service:HaDevice:1", 1);
+                finder.FindAsync("urn:schemas-micasaverde-com:service:HaDevice:1", 3);
+                Thread.Sleep(2000);
+                Assert.Equal(0, completed);
+                Assert.True(SpinWait.SpinUntil(() => completed == 1, Timeout));
+            }
         }
 
         [Fact]
@@ -134,7 +147,7 @@ namespace zaltania.VeraControllerLib.Tests
         [Fact]
         public void J04_OverrideVera_LoadsAnUnloadedUnit_AndReusesALoadedOne()
         {
-            Unit unit = new Unit { serialNumber = "30012345", ipAddress = "127.0.0.1" };
+            Unit unit = new Unit { serialNumber = "30012345", ipAddress = "127.0.0.1", Device = null };
 
             WaitFor<HAChangeEventArgs>(e => e.ChangeType == HAChangeType.DeviceData, () => HA.OverrideVera(unit));
             Assert.Equal(4, unit.Device.devices.Count);

@@ -181,7 +181,7 @@ namespace zaltania.VeraControllerLib.JsonObjects
                         {
                             _overrideMaxPath = OverrideDeviceIcon[this.imgIconMax];
                         }
-                        else if (System.Text.RegularExpressions.Regex.IsMatch(this.LocalIconMinPath, System.IO.Path.GetFileNameWithoutExtension(this.imgIconMax), RegexOptions.Compiled))
+                        else if (this.LocalIconMinPath != null && System.Text.RegularExpressions.Regex.IsMatch(this.LocalIconMinPath, System.IO.Path.GetFileNameWithoutExtension(this.imgIconMax), RegexOptions.Compiled))
                         {
                             _overrideMaxPath = System.Text.RegularExpressions.Regex.Replace(this.imgIconMin, @"_\d", "_100", RegexOptions.Compiled);
                         }

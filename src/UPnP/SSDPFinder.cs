@@ -25,6 +25,7 @@ namespace zaltania.VeraControllerLib.UPnP
 
         private bool _disposed;
         private Socket _socket;
+        private Timer _completeTimer;
         private object _objLock = new object();
 
         public SSDPFinder()
@@ -43,6 +44,13 @@ namespace zaltania.VeraControllerLib.UPnP
 
             lock (_objLock)
             {
+                // A search that is still open ends here, so its timer can't close the new socket.
+                if (_completeTimer != null)
+                {
+                    _completeTimer.Dispose();
+                }
+                StopSearching();
+
                 _socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
                 string findData = string.Format(SSDP_FIND, MULTICAST_IP, MULTICAST_PORT, seconds, whatToFind);
@@ -75,9 +83,13 @@ namespace zaltania.VeraControllerLib.UPnP
                 };
 
                 // A period of -1 ticks makes the timer fire only once after the search window.
-                Timer completeTimer = new Timer(completeCallback, null, TimeSpan.FromSeconds(seconds), new TimeSpan(-1));
+                _completeTimer = new Timer(completeCallback, null, TimeSpan.FromSeconds(seconds), new TimeSpan(-1));
 
-                _socket.SendToAsync(sendEvent);
+                // A send that completes at once raises no Completed event.
+                if (!_socket.SendToAsync(sendEvent))
+                {
+                    sendEvent_Completed(_socket, sendEvent);
+                }
             }
         }
 
@@ -130,7 +142,10 @@ namespace zaltania.VeraControllerLib.UPnP
 
                     // Once the socket is closed or nulled this throws, and the catch ends the
                     // loop.
-                    _socket.ReceiveFromAsync(e);
+                    if (!_socket.ReceiveFromAsync(e))
+                    {
+                        sendEvent_Completed(sender, e);
+                    }
                 }
             }
             catch (Exception)
