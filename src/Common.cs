@@ -97,7 +97,7 @@ namespace zaltania.VeraControllerLib
             if (!Directory.Exists(DirectoryPath))
             {
                 DirectorySecurity ds = new DirectorySecurity();
-                InheritanceFlags inheritFlags = InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit;
+                InheritanceFlags inheritFlags = InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit;
                 SecurityIdentifier sid = new SecurityIdentifier(WellKnownSidType.CreatorOwnerSid, null);
                 // Full control for the folder's creator owner, not for every user.
                 ds.AddAccessRule(new FileSystemAccessRule(sid, FileSystemRights.FullControl, InheritanceFlags.None, PropagationFlags.None, AccessControlType.Allow));
@@ -109,7 +109,7 @@ namespace zaltania.VeraControllerLib
         }
 
 
-        public static string WriteFile(System.IO.Stream file, string fileName)
+        public static string WriteFile(Stream file, string fileName)
         {
             // Rewinds so the whole stream is read whatever position an earlier caller left it at.
             file.Position = 0;

@@ -67,8 +67,8 @@ namespace zaltania.VeraControllerLib
         private bool _useWan;
 
 
-        public zaltania.VeraControllerLib.JsonObjects.Locator Veras { get; private set; }
-        public zaltania.VeraControllerLib.JsonObjects.Unit CurrrentUnit { get; private set; }
+        public Locator Veras { get; private set; }
+        public Unit CurrrentUnit { get; private set; }
 
         public NetworkInterfaceType CurrentNetworkType
         {
@@ -186,7 +186,7 @@ namespace zaltania.VeraControllerLib
             set { _useWan = value; }
         }
 
-        public static HomeAutomation Instance { get { return HomeAutomation._instance; } }
+        public static HomeAutomation Instance { get { return _instance; } }
 
         private HomeAutomation()
         {
@@ -205,7 +205,7 @@ namespace zaltania.VeraControllerLib
             NetworkStatusKnown = false;
             ThreadPool.QueueUserWorkItem((o) =>
             {
-                if (System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable())
+                if (NetworkInterface.GetIsNetworkAvailable())
                 {
                     CurrentNetworkType = NetworkInterfaceType.Ethernet;
                 }
@@ -535,7 +535,7 @@ namespace zaltania.VeraControllerLib
                     case HAChangeType.Locate:
                         lock (_objLock)
                         {
-                            Veras = JsonConvert.DeserializeObject<zaltania.VeraControllerLib.JsonObjects.Locator>(sender.Result);
+                            Veras = JsonConvert.DeserializeObject<Locator>(sender.Result);
                         }
                         if (CurrrentUnit == null && Veras.units != null && Veras.units.Count > 0)
                         {

@@ -7,7 +7,7 @@ namespace zaltania.VeraControllerLib
     public class PendingRequestResult : IDisposable
     {
         public VeraDevice veraDevice { get; private set; }
-        public zaltania.VeraControllerLib.JsonObjects.Locator FoundUnits { get; private set; }
+        public Locator FoundUnits { get; private set; }
         public string Command { get; set; }
         public bool BoolResult { get; private set; }
         public List<string> StringList { get; private set; }
@@ -19,7 +19,7 @@ namespace zaltania.VeraControllerLib
             this.Buffer = result;
         }
 
-        public PendingRequestResult(zaltania.VeraControllerLib.JsonObjects.Locator result)
+        public PendingRequestResult(Locator result)
         {
             this.FoundUnits = result;
         }

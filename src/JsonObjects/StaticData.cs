@@ -124,7 +124,7 @@ namespace zaltania.VeraControllerLib.JsonObjects
                             {
                                 // Inserts _0 before a .png ending, e.g. icons/Switch.png becomes
                                 // icons/Switch_0.png; a name without .png is left unchanged.
-                                this.imgIconMin = System.Text.RegularExpressions.Regex.Replace(this.LocalIcon, @"(.+(?=\.png))(\.png)", @"$1_0.png", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+                                this.imgIconMin = Regex.Replace(this.LocalIcon, @"(.+(?=\.png))(\.png)", @"$1_0.png", RegexOptions.IgnoreCase | RegexOptions.Compiled);
                             }
                         }
 
@@ -138,7 +138,7 @@ namespace zaltania.VeraControllerLib.JsonObjects
                         }
 
                         // Right assumption for the late model Edge Vera firmware
-                        _overrideMinPath = System.IO.Path.ChangeExtension(_overrideMinPath, ".png");
+                        _overrideMinPath = Path.ChangeExtension(_overrideMinPath, ".png");
                     }
 
                     return _overrideMinPath;
@@ -173,7 +173,7 @@ namespace zaltania.VeraControllerLib.JsonObjects
                             else
                             {
                                 // Example: icons/Switch.png becomes icons/Switch_100.png.
-                                this.imgIconMax = System.Text.RegularExpressions.Regex.Replace(this.LocalIcon, @"(.+(?=\.png))(\.png)", @"$1_100.png", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+                                this.imgIconMax = Regex.Replace(this.LocalIcon, @"(.+(?=\.png))(\.png)", @"$1_100.png", RegexOptions.IgnoreCase | RegexOptions.Compiled);
                             }
                         }
 
@@ -181,9 +181,9 @@ namespace zaltania.VeraControllerLib.JsonObjects
                         {
                             _overrideMaxPath = OverrideDeviceIcon[this.imgIconMax];
                         }
-                        else if (this.LocalIconMinPath != null && System.Text.RegularExpressions.Regex.IsMatch(this.LocalIconMinPath, System.IO.Path.GetFileNameWithoutExtension(this.imgIconMax), RegexOptions.Compiled))
+                        else if (this.LocalIconMinPath != null && Regex.IsMatch(this.LocalIconMinPath, Path.GetFileNameWithoutExtension(this.imgIconMax), RegexOptions.Compiled))
                         {
-                            _overrideMaxPath = System.Text.RegularExpressions.Regex.Replace(this.imgIconMin, @"_\d", "_100", RegexOptions.Compiled);
+                            _overrideMaxPath = Regex.Replace(this.imgIconMin, @"_\d", "_100", RegexOptions.Compiled);
                         }
                         else
                         {
@@ -191,7 +191,7 @@ namespace zaltania.VeraControllerLib.JsonObjects
                         }
 
                         // Right assumption for the late model Edge Vera firmware
-                        _overrideMaxPath = System.IO.Path.ChangeExtension(_overrideMaxPath, ".png");
+                        _overrideMaxPath = Path.ChangeExtension(_overrideMaxPath, ".png");
                     }
                 }
                 catch
