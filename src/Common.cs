@@ -131,8 +131,7 @@ namespace zaltania.VeraControllerLib
 
         public static byte[] LoadFileFromDisk(string filename)
         {
-            byte[] theFile = null;
-            return theFile;
+            return null;
         }
 
         public static void ClearStorage()
@@ -145,17 +144,14 @@ namespace zaltania.VeraControllerLib
 
         protected static bool IncreaseIsolatedStorageSpace(long quotaSizeDemand)
         {
-            bool storeIncreased = false;
             IsolatedStorageFile.GetUserStoreForApplication().Dispose();
 
-            return storeIncreased;
+            return false;
         }
 
         public static bool FileExistsInStorage(string fileName, bool checkSize)
         {
-            bool fileExists = false;
-
-            return fileExists;
+            return false;
         }
 
         public static string[] GetFilesInStorage(string directoryName)
