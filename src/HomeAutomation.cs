@@ -283,9 +283,9 @@ namespace zaltania.VeraControllerLib
             }
         }
 
-        private void UpdateStatus(object objUnit)
+        private void UpdateStatus(object objRequest)
         {
-            UpdateStatusRequest callRequest = objUnit as UpdateStatusRequest;
+            UpdateStatusRequest callRequest = objRequest as UpdateStatusRequest;
             if (callRequest != null)
             {
                 Thread.Sleep(callRequest.DelayCallMilliseconds);
@@ -374,10 +374,10 @@ namespace zaltania.VeraControllerLib
 
         private String MakeRequest(String requestAction, String extraArgs)
         {
-            DateTime endTime = DateTime.Now;
+            DateTime startTime = DateTime.Now;
             while (!NetworkStatusKnown)
             {
-                if (endTime.AddSeconds(5) < DateTime.Now)
+                if (startTime.AddSeconds(5) < DateTime.Now)
                 {
                     OnError(new HAResponseErrorArgs(new Exception("Failed to detect network status")));
                     return "Failed to detect network status";
