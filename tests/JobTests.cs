@@ -12,14 +12,14 @@ using zaltania.VeraControllerLib.UPnP;
 namespace zaltania.VeraControllerLib.Tests
 {
     /// <summary>
-    /// Runs the tests of a class in the order of their names, so the jobs on the one
+    /// Runs the tests of a class in the order they are written, so the jobs on the one
     /// HomeAutomation.Instance follow each other as a caller runs them.
     /// </summary>
-    public class ByNameOrderer : ITestCaseOrderer
+    public class DeclarationOrderer : ITestCaseOrderer
     {
         public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
         {
-            return testCases.OrderBy(t => t.TestMethod.Method.Name, StringComparer.Ordinal);
+            return testCases.OrderBy(t => ((IReflectionMethodInfo)t.TestMethod.Method).MethodInfo.MetadataToken);
         }
     }
 
@@ -27,7 +27,7 @@ namespace zaltania.VeraControllerLib.Tests
     /// Every job end to end against the stand-in controller (stubs/controller.py), through
     /// HomeAutomation.Instance as a caller uses it.
     /// </summary>
-    [TestCaseOrderer("zaltania.VeraControllerLib.Tests.ByNameOrderer", "VeraControllerLib.Tests")]
+    [TestCaseOrderer("zaltania.VeraControllerLib.Tests.DeclarationOrderer", "VeraControllerLib.Tests")]
     public class JobTests
     {
         private const string SwitchPower = "urn:upnp-org:serviceId:SwitchPower1";
@@ -108,7 +108,7 @@ namespace zaltania.VeraControllerLib.Tests
         }
 
         [Fact]
-        public void J01_FindsControllerOnLan()
+        public void FindsControllerOnLan()
         {
             WaitForNetworkStatus();
 
@@ -128,7 +128,7 @@ namespace zaltania.VeraControllerLib.Tests
         }
 
         [Fact]
-        public void J02_FindVeras_LoadsDevicesAndTheirStatus()
+        public void FindVeras_LoadsDevicesAndTheirStatus()
         {
             HashSet<int> updated = new HashSet<int>();
             WaitFor<HAChangeEventArgs>(e => e.ChangeType == HAChangeType.DeviceStatus && updated.Add(e.Device.id) && updated.Count == 4, () => HA.FindVeras());
@@ -145,7 +145,7 @@ namespace zaltania.VeraControllerLib.Tests
         }
 
         [Fact]
-        public void J04_OverrideVera_LoadsAnUnloadedUnit_AndReusesALoadedOne()
+        public void OverrideVera_LoadsAnUnloadedUnit_AndReusesALoadedOne()
         {
             Unit unit = new Unit { serialNumber = "30012345", ipAddress = "127.0.0.1", Device = null };
 
@@ -157,13 +157,13 @@ namespace zaltania.VeraControllerLib.Tests
         }
 
         [Fact]
-        public void J06_RunAction_ChangesTheDeviceState()
+        public void RunAction_ChangesTheDeviceState()
         {
             SwitchLamp();
         }
 
         [Fact]
-        public void J07_RunScene_ChangesTheStatesOfItsDevices()
+        public void RunScene_ChangesTheStatesOfItsDevices()
         {
             WaitFor<HAChangeEventArgs>(e => IsDeviceStatus(e, 4, "LoadLevelStatus", "40"), () => HA.RunScene(1));
 
@@ -171,7 +171,7 @@ namespace zaltania.VeraControllerLib.Tests
         }
 
         [Fact]
-        public void J08_Wan_FailsOverToTheNextServer_AndChecksCredentials()
+        public void Wan_FailsOverToTheNextServer_AndChecksCredentials()
         {
             Unit lanUnit = HA.CurrrentUnit;
             ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => true;
@@ -199,7 +199,7 @@ namespace zaltania.VeraControllerLib.Tests
         }
 
         [Fact]
-        public void J09_ActionOnUnknownDevice_RaisesTheRequestsError()
+        public void ActionOnUnknownDevice_RaisesTheRequestsError()
         {
             HAResponseErrorArgs error = WaitFor<HAResponseErrorArgs>(e => e.Error is WebException, () => HA.RunAction(99, SwitchPower, "SetTarget", new List<VeraUICommandParameter>()));
 
@@ -207,7 +207,7 @@ namespace zaltania.VeraControllerLib.Tests
         }
 
         [Fact]
-        public void J13_Dispose_StopsTheStatusUpdates()
+        public void Dispose_StopsTheStatusUpdates()
         {
             DateTime lastEvent = DateTime.Now;
             _waiter = e => lastEvent = DateTime.Now;
